@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Media;
+using System.Windows;
+using System.Windows.Controls;
+using System.Xml.Linq;
+
+namespace IP_Dispatch.src
+{
+    public class UtilTools
+    {
+        public const string WAIT_FOR_CONNECTION = "Waiting for device to connect...";
+        public const string DISCONNECTION = "Please connect to Dispatch Station!";
+
+        private static string tempInput;
+        private static string tempInput1;
+        
+        /// <summary>
+        /// Application path
+        /// </summary>
+        public static string SetupPath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
+
+        // 联系人信息存储文件的路径全称
+        public static string ContactInfoXmlPath = SetupPath + "ContactInfo.xml";
+
+        public static string DisconnectionImage = "ImageSource\\top\\bg_dis.png";
+        public static string ConnectionImage = "ImageSource\\top\\bg_con.png";
+
+
+        /// <summary>
+        /// 界面输入字符串的控制中英文最大长度
+        /// </summary>
+        /// <param name="textbox">输入框</param>
+        /// <param name="maxLength">英文最大输入长度</param>
+        public static void LimitTextInputLength(TextBox textbox, int maxLength)
+        {
+            try
+            {
+                int len = 0;
+                for (int i = 0; i < textbox.Text.Length; i++)
+                {
+                    byte[] byte_num = System.Text.Encoding.Default.GetBytes(textbox.Text.Substring(i, 1));
+
+                    if (byte_num.Length > 1)
+                    {
+                        len += 2;
+                    }
+                    else
+                    {
+                        len += 1;
+                    }
+                }
+
+                if (len <= maxLength)
+                {
+                    tempInput = textbox.Text;
+                }
+
+                if (len > maxLength)
+                {
+                    textbox.Text = tempInput;
+                }
+            }
+            catch (Exception ex)
+            {
+                UtilTools.WriiteErrorLog("LimitTextInputLength()    " + ex);
+            }
+        }
+
+
+        /// <summary>
+        /// 限制textbox输入只能为数字，并且在min-max范围内
+        /// </summary>
+        /// <param name="textBox">输入框控件</param>
+        /// <param name="e">类型变化控件</param>
+        /// <param name="min">最小值</param>
+        /// <param name="max">最大值</param>
+        public static void LimitTextBoxInput(TextBox textBox, TextChangedEventArgs e, int min, int max)
+        {
+            try
+            {
+                textBox.Text = textBox.Text.Replace(" ", "");
+                textBox.SelectionStart = textBox.Text.Length;
+                if (textBox.Text == "") return;
+                TextChange[] changes = new TextChange[e.Changes.Count];
+                e.Changes.CopyTo(changes, 0);
+                int Offset = changes[0].Offset;
+                if (changes[0].AddedLength > 0)
+                {
+                    int Num = 0;
+                    if (!int.TryParse(textBox.Text, out Num))
+                    {
+                        textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
+                        textBox.Select(Offset, 0);
+                    }
+                    else
+                    {
+                        if (Num < min || Num > max)
+                        {
+                            textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
+                            textBox.Select(Offset, 0);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                UtilTools.WriiteErrorLog("LimitTextBoxInput()    " + ex);
+            }
+
+        }
+
+        public static void LimitTextBoxInputDouble(TextBox textBox, TextChangedEventArgs e, int min, int max)
+        {
+            try
+            {
+                textBox.Text = textBox.Text.Replace(" ", "");
+                textBox.SelectionStart = textBox.Text.Length;
+                if (textBox.Text == "") return;
+                TextChange[] changes = new TextChange[e.Changes.Count];
+                e.Changes.CopyTo(changes, 0);
+                int Offset = changes[0].Offset;
+                if (changes[0].AddedLength > 0)
+                {
+                    double Num = 0;
+                    if (!double.TryParse(textBox.Text, out Num))
+                    {
+                        textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
+                        textBox.Select(Offset, 0);
+                    }
+                    else
+                    {
+                        if (Num < min || Num > max)
+                        {
+                            textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
+                            textBox.Select(Offset, 0);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                UtilTools.WriiteErrorLog("LimitTextBoxInputDouble()    " + ex);
+            }
+
+        }
+
+        public static void WriiteErrorLog(string eroFunction)
+        {
+        }
+    }
+}
