@@ -26,9 +26,9 @@ namespace IP_Dispatch.src
         {
             switch (callType)
             {
-                case ADKCoreEngine_CLR.CallType.PRIVATE_CALL: return MessageTypeEnum.Private_Message;
-                case ADKCoreEngine_CLR.CallType.ALL_CALL: return MessageTypeEnum.Group_Message;
-                case ADKCoreEngine_CLR.CallType.GROUP_CALL: return MessageTypeEnum.Group_Message;
+                case ADKCoreEngine_CLR.CallType.CallType_Private: return MessageTypeEnum.Private_Message;
+                case ADKCoreEngine_CLR.CallType.CallType_AllCall: return MessageTypeEnum.Group_Message;
+                case ADKCoreEngine_CLR.CallType.CallType_Group: return MessageTypeEnum.Group_Message;
                 default: return MessageTypeEnum.Unknown;
             }
         }

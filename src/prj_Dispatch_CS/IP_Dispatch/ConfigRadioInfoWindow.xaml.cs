@@ -38,7 +38,7 @@ namespace IP_Dispatch
                 controlType = ControlType.NewTerminal;
                 labelTitle.Content = "New Contact";
                 copyCurrentContactInfo = new ContactInfo();
-                copyCurrentContactInfo.Call_Type = CallType.CT_GROUP;
+                copyCurrentContactInfo.Call_Type = CallType.CallType_Group;
                 comboBoxCallType.SelectedIndex = 0;
             }
             else
@@ -46,13 +46,13 @@ namespace IP_Dispatch
                 copyCurrentContactInfo = CurrentContactInfo.DeepClone();
                 switch (copyCurrentContactInfo.Call_Type)
                 {
-                    case CallType.CT_GROUP:
+                    case CallType.CallType_Group:
                         comboBoxCallType.SelectedIndex = 0;
                         break;
-                    case CallType.CT_INDIVIDUAL:
+                    case CallType.CallType_Private:
                         comboBoxCallType.SelectedIndex = 1;
                         break;
-                    case CallType.CT_ALL: 
+                    case CallType.CallType_AllCall: 
                         comboBoxCallType.SelectedIndex = 2;
                         break;
                 }
@@ -88,11 +88,11 @@ namespace IP_Dispatch
                     MainWindow.mainWin.ShowMessageBox("RadioAlias cannot be empty!");
                     return;
                 }
-                if (copyCurrentContactInfo.Call_Type == CallType.CT_ALL && controlType == ControlType.NewTerminal)
+                if (copyCurrentContactInfo.Call_Type == CallType.CallType_AllCall && controlType == ControlType.NewTerminal)
                 {
                     foreach (ContactInfo con in MainWindow.ContactInfoList)
                     {
-                        if (con.Call_Type == CallType.CT_ALL)
+                        if (con.Call_Type == CallType.CallType_AllCall)
                         {
                             MainWindow.mainWin.ShowMessageBox("All Call contact is existed!");
                             return;
@@ -200,7 +200,7 @@ namespace IP_Dispatch
                 TextBox text = sender as TextBox;
                 ObservableCollection<ContactInfo> collection = (ObservableCollection<ContactInfo>)text.DataContext;
                 ContactInfo contactInfo = collection[0] as ContactInfo;
-                if (contactInfo.Call_Type == CallType.CT_ALL)
+                if (contactInfo.Call_Type == CallType.CallType_AllCall)
                 {
                     UtilTools.LimitTextBoxInput(sender as TextBox, e, 1, 16777215);
                 }
@@ -220,7 +220,7 @@ namespace IP_Dispatch
             switch (comboBoxCallType.SelectedIndex)
             {
                 case 0:
-                    copyCurrentContactInfo.Call_Type = CallType.CT_GROUP;
+                    copyCurrentContactInfo.Call_Type = CallType.CallType_Group;
                     if (controlType == ControlType.ModifyTerminal && copyCurrentContactInfo.RadioId == ALL_CALL)
                     {
                         copyCurrentContactInfo.RadioId = CurrentContactInfo.RadioId;
@@ -232,7 +232,7 @@ namespace IP_Dispatch
                     textBoxTargetID.IsEnabled = true;
                     break;
                 case 1:
-                    copyCurrentContactInfo.Call_Type = CallType.CT_INDIVIDUAL;
+                    copyCurrentContactInfo.Call_Type = CallType.CallType_Private;
                     if (controlType == ControlType.ModifyTerminal && copyCurrentContactInfo.RadioId == ALL_CALL)
                     {
                         copyCurrentContactInfo.RadioId = CurrentContactInfo.RadioId;
@@ -244,7 +244,7 @@ namespace IP_Dispatch
                     textBoxTargetID.IsEnabled = true;
                     break;
                 case 2:
-                    copyCurrentContactInfo.Call_Type = CallType.CT_ALL;
+                    copyCurrentContactInfo.Call_Type = CallType.CallType_AllCall;
                     textBoxTargetID.Text = ALL_CALL;
                     textBoxTargetID.IsEnabled = false;
                     break;
