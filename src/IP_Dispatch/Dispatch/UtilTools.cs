@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Media;
@@ -24,6 +25,9 @@ namespace IP_Dispatch.src
 
         // 联系人信息存储文件的路径全称
         public static string ContactInfoXmlPath = SetupPath + "ContactInfo.xml";
+
+        // 错误日志文件的路径全称
+        public static string ErrorLogPath = SetupPath + "IP_Dispatch_ErrorLog.txt";
 
         public static string DisconnectionImage = "ImageSource\\top\\bg_dis.png";
         public static string ConnectionImage = "ImageSource\\top\\bg_con.png";
@@ -147,8 +151,19 @@ namespace IP_Dispatch.src
 
         }
 
+        /// <summary>
+        /// 将出错的函数及异常追加到错误日志
+        /// </summary>
+        /// <param name="eroFunction">出错的函数及异常</param>
         public static void WriiteErrorLog(string eroFunction)
         {
+            try
+            {
+                File.AppendAllText(ErrorLogPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "    " + eroFunction + Environment.NewLine);
+            }
+            catch (Exception)
+            {
+            }
         }
     }
 }
