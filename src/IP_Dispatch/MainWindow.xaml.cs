@@ -2769,6 +2769,7 @@ namespace IP_Dispatch
                 System.Threading.Thread.Sleep(2000);
 
                 sendCommandWindow.Close();
+                sendCommandWindow = null;
             }));
         }
 
