@@ -2077,6 +2077,10 @@ namespace IP_Dispatch
                     if (_callLogInfoList.Contains(callLogInfo))
                     {
                         _dicRadioAliasCallLogInfo.Remove(callLogInfo.ShowCallAlias + callLogInfo.SlotId);
+                        if (_callLogInfoList.IndexOf(callLogInfo) < exportCallLog)//删除已导出的记录，已导出数随之减少
+                        {
+                            exportCallLog--;
+                        }
 
                         _callLogInfoList.Remove(callLogInfo);
                     }
@@ -2281,8 +2285,10 @@ namespace IP_Dispatch
                 currentMessage = message;
                 int requestID = _adk.GetService(ServiceType.ServiceTypeFramework).SendCommand(textMessageRequest, (OptionCode)optionCode, channelId);
 
-                if (requestID == -1)
+                if (requestID == -1)//发送失败，同确认失败：跳到下一条并释放通道
                 {
+                    messageLogItemInfo.SendMessageIndex += 1;
+                    ReturnChannelByChannelId(channelId).status = Status.Free;
                     return;
                 }
                 if (!_msgRequesetIdMsgItemInfoDict.ContainsKey((uint)requestID))
@@ -2340,7 +2346,13 @@ namespace IP_Dispatch
             DateTime time = DateTime.Now;
             if (_isStartTimerMessing)//是开启定时发送按钮
             {
-                time = new DateTime(datePicker.SelectedDate.Value.Year, datePicker.SelectedDate.Value.Month, datePicker.SelectedDate.Value.Day, int.Parse(textBoxHour.Text), int.Parse(textBoxMinute.Text), 0);
+                int hour, minute;
+                if (datePicker.SelectedDate == null || !int.TryParse(textBoxHour.Text, out hour) || !int.TryParse(textBoxMinute.Text, out minute))
+                {
+                    ShowMessageBox("Time setting can't be empty!");
+                    return;
+                }
+                time = new DateTime(datePicker.SelectedDate.Value.Year, datePicker.SelectedDate.Value.Month, datePicker.SelectedDate.Value.Day, hour, minute, 0);
                 if (!CheckTime(time))
                 {
                     ShowMessageBox("Time setting can't be less than the current time!");
@@ -2813,7 +2825,7 @@ namespace IP_Dispatch
                             sw.WriteLine(messageLogItemInfo.DateTimeStr + ","
                                 + ReturnSendOrReceive(messageLogItemInfo.ReceiverOrSender) + ","
                                 + messageLogInfo.MessageContact + ","
-                                + messageLogInfo.MessageContent + ","
+                                + messageLogItemInfo.MessageContent + ","
                             + messageLogItemInfo.SlotId);
                         }
                         sw.Close();

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Media;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
@@ -15,7 +16,7 @@ namespace IP_Dispatch.src
         public const string WAIT_FOR_CONNECTION = "Waiting for device to connect...";
         public const string DISCONNECTION = "Please connect to Dispatch Station!";
 
-        private static string tempInput;
+        private static ConditionalWeakTable<object, string> tempInput = new ConditionalWeakTable<object, string>();//每个输入框各自最后一次合法的输入
         private static string tempInput1;
         
         /// <summary>
@@ -43,6 +44,7 @@ namespace IP_Dispatch.src
             try
             {
                 int len = 0;
+                int fitLength = 0;//不超过最大长度的前缀字符数
                 for (int i = 0; i < textbox.Text.Length; i++)
                 {
                     byte[] byte_num = System.Text.Encoding.Default.GetBytes(textbox.Text.Substring(i, 1));
@@ -55,16 +57,22 @@ namespace IP_Dispatch.src
                     {
                         len += 1;
                     }
+                    if (len <= maxLength)
+                    {
+                        fitLength = i + 1;
+                    }
                 }
 
                 if (len <= maxLength)
                 {
-                    tempInput = textbox.Text;
+                    tempInput.Remove(textbox);
+                    tempInput.Add(textbox, textbox.Text);
                 }
 
                 if (len > maxLength)
                 {
-                    textbox.Text = tempInput;
+                    string lastInput;
+                    textbox.Text = tempInput.TryGetValue(textbox, out lastInput) ? lastInput : textbox.Text.Substring(0, fitLength);
                 }
             }
             catch (Exception ex)
@@ -88,6 +96,7 @@ namespace IP_Dispatch.src
                 textBox.Text = textBox.Text.Replace(" ", "");
                 textBox.SelectionStart = textBox.Text.Length;
                 if (textBox.Text == "") return;
+                if (textBox.Text == "-" && min < 0) return;//负数范围允许先输入负号
                 TextChange[] changes = new TextChange[e.Changes.Count];
                 e.Changes.CopyTo(changes, 0);
                 int Offset = changes[0].Offset;
@@ -101,7 +110,7 @@ namespace IP_Dispatch.src
                     }
                     else
                     {
-                        if (Num < min || Num > max)
+                        if ((Num < min && (Num <= 0 || Num * 10L > max)) || (Num > max && (Num >= 0 || Num * 10L < min)))//再输入数字也无法回到范围内时才删除
                         {
                             textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
                             textBox.Select(Offset, 0);
@@ -123,6 +132,7 @@ namespace IP_Dispatch.src
                 textBox.Text = textBox.Text.Replace(" ", "");
                 textBox.SelectionStart = textBox.Text.Length;
                 if (textBox.Text == "") return;
+                if (textBox.Text == "-" && min < 0) return;//负数范围允许先输入负号
                 TextChange[] changes = new TextChange[e.Changes.Count];
                 e.Changes.CopyTo(changes, 0);
                 int Offset = changes[0].Offset;
@@ -136,7 +146,7 @@ namespace IP_Dispatch.src
                     }
                     else
                     {
-                        if (Num < min || Num > max)
+                        if ((Num < min && (Num <= 0 || Num * 10 > max)) || (Num > max && (Num >= 0 || Num * 10 < min)))//再输入数字也无法回到范围内时才删除
                         {
                             textBox.Text = textBox.Text.Remove(Offset, changes[0].AddedLength);
                             textBox.Select(Offset, 0);
