@@ -76,7 +76,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("LoadXmlData(string xmlPath)    " + ex);
+                UtilTools.WriteErrorLog("LoadXmlData(string xmlPath)    " + ex);
             }
         }
 
@@ -105,7 +105,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("AddRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
+                UtilTools.WriteErrorLog("AddRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
             }
         }
 
@@ -134,7 +134,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("DelecteRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
+                UtilTools.WriteErrorLog("DelecteRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
             }
         }
 

@@ -160,7 +160,7 @@ namespace IP_Dispatch
             }
             catch (Exception ea)
             {
-                UtilTools.WriiteErrorLog( this.Name+".btnOK_Click()    " +ea);
+                UtilTools.WriteErrorLog( this.Name+".btnOK_Click()    " +ea);
             }
         }
 

@@ -77,7 +77,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".ConfigWindow()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".ConfigWindow()    " + ex);
             }
         }
 
@@ -151,7 +151,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".LoadPortConfiguragion()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".LoadPortConfiguragion()    " + ex);
             }
         }
 
@@ -327,7 +327,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".btnOK_Click()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".btnOK_Click()    " + ex);
             }
         }
 
@@ -414,7 +414,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".WritePortConfiguragion()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".WritePortConfiguragion()    " + ex);
             }
         }
 

@@ -186,7 +186,7 @@ namespace IP_Dispatch
             catch (Exception ex)
             {
 
-                UtilTools.WriiteErrorLog(this.Name + ".Init()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".Init()    " + ex);
             }
 
         }
@@ -272,7 +272,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".ADK_Initialized(object sender, EventArgs e)    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".ADK_Initialized(object sender, EventArgs e)    " + ex);
                 ShowMessageBox("ADK initial error!");
                 this.Close();
             }
@@ -323,7 +323,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".CreateADKLog()  " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".CreateADKLog()  " + ex);
             }
 
         }
@@ -434,7 +434,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".EventHandler_SYS(EventBase e)    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".EventHandler_SYS(EventBase e)    " + ex);
             }
 
         }
@@ -493,7 +493,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".comboBoxSlotID_SelectionChanged()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".comboBoxSlotID_SelectionChanged()    " + ex);
             }
         }
 
@@ -1426,7 +1426,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".BtnAddRadioInfo_Click(object sender, RoutedEventArgs e)  " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".BtnAddRadioInfo_Click(object sender, RoutedEventArgs e)  " + ex);
             }
         }
 
@@ -1458,7 +1458,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".BtnModifyRadioInfo_Click(object sender, RoutedEventArgs e)  " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".BtnModifyRadioInfo_Click(object sender, RoutedEventArgs e)  " + ex);
             }
 
         }
@@ -1486,7 +1486,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".BtnDelectRadio_Click()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".BtnDelectRadio_Click()    " + ex);
             }
         }
 
@@ -1550,7 +1550,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".SearchTextBox_TextChanged()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".SearchTextBox_TextChanged()    " + ex);
             }
         }
 
@@ -1580,7 +1580,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".ImageHelp_MouseLeftButtonDown(object sender, RoutedEventArgs e)  " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".ImageHelp_MouseLeftButtonDown(object sender, RoutedEventArgs e)  " + ex);
             }
         }
 
@@ -1660,7 +1660,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog(this.Name + ".CloseWindow_MouseLeftButtonDown()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".CloseWindow_MouseLeftButtonDown()    " + ex);
             }
 
         }
@@ -2857,7 +2857,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("SaveHistoryData(RadioControlLog radioControl)    " + ex);
+                UtilTools.WriteErrorLog("SaveHistoryData(RadioControlLog radioControl)    " + ex);
             }
 
         }

@@ -8,7 +8,7 @@ namespace IP_Dispatch.Tests
     public class UtilToolsTests
     {
         [Fact]
-        public void WriiteErrorLog_RecordsTheFailingCall()
+        public void WriteErrorLog_RecordsTheFailingCall()
         {
             string missingFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
 

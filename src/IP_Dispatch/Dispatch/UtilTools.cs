@@ -77,7 +77,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("LimitTextInputLength()    " + ex);
+                UtilTools.WriteErrorLog("LimitTextInputLength()    " + ex);
             }
         }
 
@@ -120,7 +120,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("LimitTextBoxInput()    " + ex);
+                UtilTools.WriteErrorLog("LimitTextBoxInput()    " + ex);
             }
 
         }
@@ -156,7 +156,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriiteErrorLog("LimitTextBoxInputDouble()    " + ex);
+                UtilTools.WriteErrorLog("LimitTextBoxInputDouble()    " + ex);
             }
 
         }
@@ -164,12 +164,12 @@ namespace IP_Dispatch.src
         /// <summary>
         /// 将出错的函数及异常追加到错误日志
         /// </summary>
-        /// <param name="eroFunction">出错的函数及异常</param>
-        public static void WriiteErrorLog(string eroFunction)
+        /// <param name="errorFunction">出错的函数及异常</param>
+        public static void WriteErrorLog(string errorFunction)
         {
             try
             {
-                File.AppendAllText(ErrorLogPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "    " + eroFunction + Environment.NewLine);
+                File.AppendAllText(ErrorLogPath, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "    " + errorFunction + Environment.NewLine);
             }
             catch (Exception)
             {
