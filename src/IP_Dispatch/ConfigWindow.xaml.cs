@@ -49,7 +49,7 @@ namespace IP_Dispatch
                 this.Top = MainWindow.MainWindowTop;
                 this.Left = MainWindow.MainWindowLeft;
 
-                this.LoadPortConfiguragion();
+                this.LoadPortConfiguration();
 
                 if (MainWindow.LogSavePath == "" || MainWindow.LogSavePath == null)
                 {
@@ -81,7 +81,7 @@ namespace IP_Dispatch
             }
         }
 
-        private void LoadPortConfiguragion()
+        private void LoadPortConfiguration()
         {
             try
             {
@@ -151,7 +151,7 @@ namespace IP_Dispatch
             }
             catch (Exception ex)
             {
-                UtilTools.WriteErrorLog(this.Name + ".LoadPortConfiguragion()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".LoadPortConfiguration()    " + ex);
             }
         }
 
@@ -309,7 +309,7 @@ namespace IP_Dispatch
                     return;
                 }
 
-                this.WritePortConfiguragion();
+                this.WritePortConfiguration();
 
                 foreach (var contactInfo in MainWindow.ContactInfoList)
                 {
@@ -373,48 +373,48 @@ namespace IP_Dispatch
             }
         }
 
-        private void WritePortConfiguragion()
+        private void WritePortConfiguration()
         {
             try
             {
-                string[] lineArry = System.IO.File.ReadAllLines(UtilTools.SetupPath + "ADKCore.ini", System.Text.Encoding.Default);
+                string[] lineArray = System.IO.File.ReadAllLines(UtilTools.SetupPath + "ADKCore.ini", System.Text.Encoding.Default);
                 string parentName = "";
 
-                for (int i=0; i< lineArry.Length; i++)
+                for (int i=0; i< lineArray.Length; i++)
                 {
-                    if (lineArry[i] != null)
+                    if (lineArray[i] != null)
                     {
-                        if (lineArry[i].Contains("UartIP"))
+                        if (lineArray[i].Contains("UartIP"))
                         {
                             parentName = "UartIP";
                         }
                         else if (parentName == "UartIP")
                         {
-                            if (lineArry[i].Contains('='))
+                            if (lineArray[i].Contains('='))
                             {
-                                string[] inuput = lineArry[i].Split('=');
-                                this.FillUartIPToADKCoreIni(inuput[0], ref inuput[1]);
-                                lineArry[i] = inuput[0] + "=" + inuput[1];
+                                string[] input = lineArray[i].Split('=');
+                                this.FillUartIPToADKCoreIni(input[0], ref input[1]);
+                                lineArray[i] = input[0] + "=" + input[1];
                             }
                         }
                         else
                         {
-                            if (lineArry[i].Contains('='))
+                            if (lineArray[i].Contains('='))
                             {
-                                string[] inuput = lineArry[i].Split('=');
-                                this.FillADKCoreIni(inuput[0], ref inuput[1]);
-                                lineArry[i] = inuput[0] + "=" + inuput[1];
+                                string[] input = lineArray[i].Split('=');
+                                this.FillADKCoreIni(input[0], ref input[1]);
+                                lineArray[i] = input[0] + "=" + input[1];
                             }
                         }
                     }
                 }
 
-                var content = string.Join("\r\n", lineArry);
+                var content = string.Join("\r\n", lineArray);
                 System.IO.File.WriteAllText(UtilTools.SetupPath + "ADKCore.ini", content);
             }
             catch (Exception ex)
             {
-                UtilTools.WriteErrorLog(this.Name + ".WritePortConfiguragion()    " + ex);
+                UtilTools.WriteErrorLog(this.Name + ".WritePortConfiguration()    " + ex);
             }
         }
 
