@@ -39,10 +39,10 @@ namespace IP_Dispatch
         System.Timers.Timer _talkTimeSlotOneTimer = new System.Timers.Timer(1000);
         System.Timers.Timer _talkTimeSlotTwoTimer = new System.Timers.Timer(1000);
 
-        Dictionary<uint, MessageLogItemInfo> _msgRequesetIdMsgItemInfoDict = new Dictionary<uint, MessageLogItemInfo>();//消息requestedid字典
+        Dictionary<uint, MessageLogItemInfo> _msgRequestIdMsgItemInfoDict = new Dictionary<uint, MessageLogItemInfo>();//消息requestedid字典
         Dictionary<MessageLogItemInfo, MessageLogInfo> _msgLogItem_msgLogInfoDict = new Dictionary<MessageLogItemInfo, MessageLogInfo>();//消息requestedid字典
 
-        bool _isStartTimerMessing = false;//是否开启定时消息
+        bool _isStartTimerMessaging = false;//是否开启定时消息
         uint _messageSlotId = 1;
         private ContactInfo _selectedContact;
 
@@ -485,8 +485,8 @@ namespace IP_Dispatch
                 _channelSlotOne = _channelCollection[0];
                 if (_channelSlotOne.channelType == ChannelChangedReport.ChannelType.ChannelType_Repeater && _channelCollection.Count > 1)
                 {
-                    _channelSlotOne = ReturnChannelFromSoltId(1);
-                    _channelSlotTwo = ReturnChannelFromSoltId(2);
+                    _channelSlotOne = ReturnChannelFromSlotId(1);
+                    _channelSlotTwo = ReturnChannelFromSlotId(2);
                     PlaySound(true, PlayChannelSoundType.RX_TX, _channelSlotOne);
                     PlaySound(true, PlayChannelSoundType.RX_TX, _channelSlotTwo);
                 }
@@ -497,7 +497,7 @@ namespace IP_Dispatch
             }
         }
 
-        private Channel ReturnChannelFromSoltId(int slotId)
+        private Channel ReturnChannelFromSlotId(int slotId)
         {
             if (_channelCollection.Count == 0)
             {
@@ -827,9 +827,9 @@ namespace IP_Dispatch
             {
                 try
                 {
-                    if (_msgRequesetIdMsgItemInfoDict.ContainsKey(serviceEvent._requestID))
+                    if (_msgRequestIdMsgItemInfoDict.ContainsKey(serviceEvent._requestID))
                     {
-                        MessageLogItemInfo messageLogItemInfo = _msgRequesetIdMsgItemInfoDict[serviceEvent._requestID];
+                        MessageLogItemInfo messageLogItemInfo = _msgRequestIdMsgItemInfoDict[serviceEvent._requestID];
                         if (serviceEvent._eventData._result == 0 ? true : false)//成功
                         {
                             messageLogItemInfo.FailMessageCount -= 1;
@@ -861,7 +861,7 @@ namespace IP_Dispatch
 
                             }
 
-                            _msgRequesetIdMsgItemInfoDict.Remove(serviceEvent._requestID);
+                            _msgRequestIdMsgItemInfoDict.Remove(serviceEvent._requestID);
                             _msgLogItem_msgLogInfoDict.Remove(messageLogItemInfo);
                             _timerMessageList.Remove(messageLogItemInfo);
                         }
@@ -1258,11 +1258,11 @@ namespace IP_Dispatch
         /// 根据时隙及呼入呼出返回通话记录图标
         /// </summary>
         /// <param name="channel"></param>
-        /// <param name="isIncommingCall"></param>
+        /// <param name="isIncomingCall"></param>
         /// <returns></returns>
-        private string ReturnImageStringByCallSlotId(Channel channel, bool isIncommingCall)
+        private string ReturnImageStringByCallSlotId(Channel channel, bool isIncomingCall)
         {
-            if (isIncommingCall)
+            if (isIncomingCall)
             {
                 if (channel.slotId == 1)
                 {
@@ -2276,11 +2276,11 @@ namespace IP_Dispatch
                 uint channelId;
                 if (messageLogItemInfo.SlotId == 2)
                 {
-                    channelId = ReturnChannelFromSoltId(2).channelId;
+                    channelId = ReturnChannelFromSlotId(2).channelId;
                 }
                 else
                 {
-                    channelId = ReturnChannelFromSoltId(1).channelId;
+                    channelId = ReturnChannelFromSlotId(1).channelId;
                 }
                 currentMessage = message;
                 int requestID = _adk.GetService(ServiceType.ServiceTypeFramework).SendCommand(textMessageRequest, (OptionCode)optionCode, channelId);
@@ -2291,9 +2291,9 @@ namespace IP_Dispatch
                     ReturnChannelByChannelId(channelId).status = Status.Free;
                     return;
                 }
-                if (!_msgRequesetIdMsgItemInfoDict.ContainsKey((uint)requestID))
+                if (!_msgRequestIdMsgItemInfoDict.ContainsKey((uint)requestID))
                 {
-                    _msgRequesetIdMsgItemInfoDict.Add((uint)requestID, messageLogItemInfo);
+                    _msgRequestIdMsgItemInfoDict.Add((uint)requestID, messageLogItemInfo);
                 }
             }
             catch (Exception ex)
@@ -2315,7 +2315,7 @@ namespace IP_Dispatch
                 ShowMessageBox("Please connect to Dispatch Station!");
                 return;
             }
-            if (!_isStartTimerMessing)
+            if (!_isStartTimerMessaging)
             {
                 if ((_messageSlotId == 1 && _channelSlotOne.status != Status.Free)
                     || (_messageSlotId == 2 && _channelSlotTwo.status != Status.Free))//时隙通道正在发消息的时候，不处理
@@ -2344,7 +2344,7 @@ namespace IP_Dispatch
                 return;
             }
             DateTime time = DateTime.Now;
-            if (_isStartTimerMessing)//是开启定时发送按钮
+            if (_isStartTimerMessaging)//是开启定时发送按钮
             {
                 int hour, minute;
                 if (datePicker.SelectedDate == null || !int.TryParse(textBoxHour.Text, out hour) || !int.TryParse(textBoxMinute.Text, out minute))
@@ -2375,7 +2375,7 @@ namespace IP_Dispatch
             messageLogItemInfo.FailMessageCount = ListBoxContactInfo.SelectedItems.Count;
             messageLogItemInfo.ReceiverOrSender = IsReceiverOrSender.Sender;
             messageLogItemInfo.SlotId = _messageSlotId;
-            if (_isStartTimerMessing)
+            if (_isStartTimerMessaging)
             {
                 messageLogItemInfo.MessageStatus = MessageSendStatusEnum.TimerSend;
                 messageLogItemInfo.IsSendNow = false;
@@ -2444,7 +2444,7 @@ namespace IP_Dispatch
             _msgLogItem_msgLogInfoDict.Add(messageLogItemInfo, messageLog);
             _timerMessageList.Add(messageLogItemInfo);
 
-            OpenSendingMsgWindow(!_isStartTimerMessing);
+            OpenSendingMsgWindow(!_isStartTimerMessaging);
         }
 
         /// <summary>
@@ -2567,9 +2567,9 @@ namespace IP_Dispatch
         /// <param name="e"></param>
         private void TimerButton_Click(object sender, RoutedEventArgs e)
         {
-            if (!_isStartTimerMessing)
+            if (!_isStartTimerMessaging)
             {
-                _isStartTimerMessing = true;
+                _isStartTimerMessaging = true;
                 this.datePicker.Visibility = Visibility.Visible;
                 this.textBoxHour.Visibility = Visibility.Visible;
                 this.label1.Visibility = Visibility.Visible;
@@ -2577,7 +2577,7 @@ namespace IP_Dispatch
             }
             else
             {
-                _isStartTimerMessing = false;
+                _isStartTimerMessaging = false;
                 this.datePicker.Visibility = Visibility.Hidden;
                 this.textBoxHour.Visibility = Visibility.Hidden;
                 this.label1.Visibility = Visibility.Hidden;
@@ -2994,7 +2994,7 @@ namespace IP_Dispatch
         /// <param name="e"></param>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            ExistAllProcess();
+            ExitAllProcess();
             
         }
 
@@ -3017,7 +3017,7 @@ namespace IP_Dispatch
         /// <summary>
         /// 窗口关闭时退出所有进程
         /// </summary>
-        private void ExistAllProcess()
+        private void ExitAllProcess()
         {
             Process[] objProcesslist = Process.GetProcesses();//获取进程列表 防止视窗关闭的时候后台进程有残留
             for (int i = 0; i < objProcesslist.Length; i++)
@@ -3072,12 +3072,12 @@ namespace IP_Dispatch
         #region 快捷键触发
         private void CommandBinding_ExecutedPTTOneClick(object sender, ExecutedRoutedEventArgs e)
         {
-            PTTClickHandle(ReturnChannelFromSoltId(1));
+            PTTClickHandle(ReturnChannelFromSlotId(1));
         }
 
         private void CommandBinding_ExecutedPTTTwoClick(object sender, ExecutedRoutedEventArgs e)
         {
-            PTTClickHandle(ReturnChannelFromSoltId(2));
+            PTTClickHandle(ReturnChannelFromSlotId(2));
         }
 
         #endregion
@@ -3091,19 +3091,19 @@ namespace IP_Dispatch
         /// <param name="e"></param>
         private void Slot1VoiceButton_Click(object sender, RoutedEventArgs e)
         {
-            if (ReturnChannelFromSoltId(1) == null)
+            if (ReturnChannelFromSlotId(1) == null)
             {
                 return;
             }
             slot1VoiceOpen = !slot1VoiceOpen;
             if (slot1VoiceOpen)
             {
-                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSoltId(1).channelId,false);
+                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSlotId(1).channelId,false);
                 Slot1VoiceButton.Style = this.FindResource("VoiceButtonStyle") as Style;
             }
             else
             {
-                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSoltId(1).channelId, true);
+                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSlotId(1).channelId, true);
                 Slot1VoiceButton.Style = this.FindResource("CancelVoiceButtonStyle") as Style;
             }
 
@@ -3111,19 +3111,19 @@ namespace IP_Dispatch
         bool slot2VoiceOpen = true;
         private void Slot2VoiceButton_Click(object sender, RoutedEventArgs e)
         {
-            if (ReturnChannelFromSoltId(2) == null)
+            if (ReturnChannelFromSlotId(2) == null)
             {
                 return;
             }
             slot2VoiceOpen = !slot2VoiceOpen;
             if (slot2VoiceOpen)
             {
-                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSoltId(2).channelId, false);
+                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSlotId(2).channelId, false);
                 Slot2VoiceButton.Style = this.FindResource("VoiceButtonStyle") as Style;
             }
             else
             {
-                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSoltId(2).channelId, true);
+                _adk.PausedRepeaterChannelRXVoice(ReturnChannelFromSlotId(2).channelId, true);
                 Slot2VoiceButton.Style = this.FindResource("CancelVoiceButtonStyle") as Style;
             }
         }
