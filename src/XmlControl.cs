@@ -114,7 +114,7 @@ namespace IP_Dispatch.src
         /// </summary>
         /// <param name="xmlPath">XML配置文件路径</param>
         /// <param name="contact">  要删除的节点信息 </param>
-        public static void DelecteContactInfo(string xmlPath, ContactInfo contact)
+        public static void DeleteContactInfo(string xmlPath, ContactInfo contact)
         {
 
             try
@@ -134,7 +134,7 @@ namespace IP_Dispatch.src
             }
             catch (Exception ex)
             {
-                UtilTools.WriteErrorLog("DelecteRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
+                UtilTools.WriteErrorLog("DeleteRadioInfo(string xmlPath, ContactInfo contact)    " + ex);
             }
         }
 

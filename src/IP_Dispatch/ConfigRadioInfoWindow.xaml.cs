@@ -60,10 +60,10 @@ namespace IP_Dispatch
                 labelTitle.Content = "Modify Contact";
             }
           
-            BingRadioInfo();
+            BindRadioInfo();
         }
 
-        private void BingRadioInfo()
+        private void BindRadioInfo()
         {
             _contactInfoCollection.Add(copyCurrentContactInfo);
             grid.DataContext = _contactInfoCollection;
@@ -151,7 +151,7 @@ namespace IP_Dispatch
                         }
                         else
                         {
-                            XmlControl.DelecteContactInfo(UtilTools.ContactInfoXmlPath, CurrentContactInfo);
+                            XmlControl.DeleteContactInfo(UtilTools.ContactInfoXmlPath, CurrentContactInfo);
                             XmlControl.AddContactInfo(UtilTools.ContactInfoXmlPath, copyCurrentContactInfo);
                         }
                     }

@@ -313,7 +313,7 @@ namespace IP_Dispatch
 
                 foreach (var contactInfo in MainWindow.ContactInfoList)
                 {
-                    XmlControl.DelecteContactInfo(UtilTools.ContactInfoXmlPath, contactInfo);
+                    XmlControl.DeleteContactInfo(UtilTools.ContactInfoXmlPath, contactInfo);
                     XmlControl.AddContactInfo(UtilTools.ContactInfoXmlPath, contactInfo);
                 }
 

@@ -1477,7 +1477,7 @@ namespace IP_Dispatch
                 {
                     CommonsCount--;
                 }
-                XmlControl.DelecteContactInfo(UtilTools.ContactInfoXmlPath, contactInfo);
+                XmlControl.DeleteContactInfo(UtilTools.ContactInfoXmlPath, contactInfo);
                 if (ContactInfoList.Contains(contactInfo))
                 {
                     ContactInfoList.Remove(contactInfo);

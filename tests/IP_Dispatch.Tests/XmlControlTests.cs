@@ -66,13 +66,13 @@ namespace IP_Dispatch.Tests
         }
 
         [Fact]
-        public void DelecteContactInfo_RemovesOnlyTheContactWhoseIdAndAliasBothMatch()
+        public void DeleteContactInfo_RemovesOnlyTheContactWhoseIdAndAliasBothMatch()
         {
             XmlControl.AddContactInfo(_xmlPath, Contact("1001", "Truck 1", CallType.CallType_Group));
             XmlControl.AddContactInfo(_xmlPath, Contact("1001", "Other", CallType.CallType_Private));
             XmlControl.AddContactInfo(_xmlPath, Contact("1002", "Truck 1", CallType.CallType_Private));
 
-            XmlControl.DelecteContactInfo(_xmlPath, Contact("1001", "Truck 1", CallType.CallType_Group));
+            XmlControl.DeleteContactInfo(_xmlPath, Contact("1001", "Truck 1", CallType.CallType_Group));
 
             XElement[] stored = StoredContacts();
             Assert.Equal(new[] { "1001/Other", "1002/Truck 1" },
