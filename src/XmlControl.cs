@@ -57,7 +57,7 @@ namespace IP_Dispatch.src
 
                     string name = xEle.GetAttribute("RadioAlias");
                     CallType calltype = (CallType)int.Parse(xEle.GetAttribute("CallType"));
-                    bool isStored = xEle.GetAttribute("IsStored") == "True" ? true : false;
+                    bool isStored = xEle.GetAttribute("IsStored") == "True";
 
                     ContactInfo radio = new ContactInfo();
                     radio.RadioId = id;

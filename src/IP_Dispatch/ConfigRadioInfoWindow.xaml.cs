@@ -199,14 +199,14 @@ namespace IP_Dispatch
             {
                 TextBox text = sender as TextBox;
                 ObservableCollection<ContactInfo> collection = (ObservableCollection<ContactInfo>)text.DataContext;
-                ContactInfo contactInfo = collection[0] as ContactInfo;
+                ContactInfo contactInfo = collection[0];
                 if (contactInfo.Call_Type == CallType.CallType_AllCall)
                 {
-                    UtilTools.LimitTextBoxInput(sender as TextBox, e, 1, 16777215);
+                    UtilTools.LimitTextBoxInput(text, e, 1, 16777215);
                 }
                 else
                 {
-                    UtilTools.LimitTextBoxInput(sender as TextBox, e, 1, 16776415);
+                    UtilTools.LimitTextBoxInput(text, e, 1, 16776415);
                 }
             }
             catch (Exception ec)

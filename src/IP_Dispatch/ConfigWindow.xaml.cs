@@ -133,7 +133,7 @@ namespace IP_Dispatch
                                         if (Int32.TryParse(words[1], out val))
                                         {
                                             words[0].ToString().TrimStart().TrimEnd();
-                                            this.FillPortConfiguration(words[0], Int32.Parse(words[1]));
+                                            this.FillPortConfiguration(words[0], val);
                                         }
                                     }
                                 }

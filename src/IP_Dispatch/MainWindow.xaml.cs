@@ -235,20 +235,18 @@ namespace IP_Dispatch
                 if (service != null)
                 {
                     service.Register(EventHandler_TMP);
-                    Int32 nResult = 0;
                     //Timeout setting: 20000ms
-                    nResult = service.SetTimeOut(20000, TimeoutType.TimeoutType_Control);
-                    nResult = service.SetTimeOut(20000, TimeoutType.TimeoutType_Message);
+                    service.SetTimeOut(20000, TimeoutType.TimeoutType_Control);
+                    service.SetTimeOut(20000, TimeoutType.TimeoutType_Message);
                 }
                 //注册RCP service
                 var srv = _adk.GetService(ServiceType.ServiceTypeRadioControlProtocol);
                 if (srv != null)
                 {
                     srv.Register(EventHandler_RCP);
-                    Int32 nResult = 0;
                     //Timeout setting: 15000ms
-                    nResult = srv.SetTimeOut(15000, TimeoutType.TimeoutType_Control);
-                    nResult = srv.SetTimeOut(15000, TimeoutType.TimeoutType_Message);
+                    srv.SetTimeOut(15000, TimeoutType.TimeoutType_Control);
+                    srv.SetTimeOut(15000, TimeoutType.TimeoutType_Message);
                 }
 
                 //注册SYS信息接收
@@ -508,7 +506,7 @@ namespace IP_Dispatch
             for (int i = 0; i < _channelCollection.Count; i++)
             {
                 Channel channel = _channelCollection[i];
-                if (channel.slotId.ToString() == slotId.ToString())
+                if (channel.slotId == slotId)
                 {
                     return channel;
                 }
@@ -830,7 +828,7 @@ namespace IP_Dispatch
                     if (_msgRequestIdMsgItemInfoDict.ContainsKey(serviceEvent._requestID))
                     {
                         MessageLogItemInfo messageLogItemInfo = _msgRequestIdMsgItemInfoDict[serviceEvent._requestID];
-                        if (serviceEvent._eventData._result == 0 ? true : false)//成功
+                        if (serviceEvent._eventData._result == 0)//成功
                         {
                             messageLogItemInfo.FailMessageCount -= 1;
                             if (messageLogItemInfo.MessageList.Count > 0)
@@ -1041,7 +1039,7 @@ namespace IP_Dispatch
                             BroadcaseRepeaterStateReport.Status.Status_CallEnd:
                             {
 
-                                if ((int)channel.status != (int)Status.Free)
+                                if (channel.status != Status.Free)
                                 {
                                     CallEnd_Handle(channel);
                                 }
@@ -1297,7 +1295,7 @@ namespace IP_Dispatch
         /// <returns></returns>
         private Channel ReturnChannelByChannelId(uint channelId)
         {
-            if (Enumerable.Count(_channelCollection) <= 0) { return null; }
+            if (_channelCollection.Count == 0) { return null; }
             for (int i = 0; i < _channelCollection.Count; i++)
             {
                 Channel channel = _channelCollection[i];
@@ -1944,8 +1942,7 @@ namespace IP_Dispatch
             request._direction = PCM_Direction.Direction_EX;
             request._route = OB_ROUTE.OB_ROUTE_1;
             int result;//初始化设置对应的结果返回
-            int index = selectsourceindex;
-            switch (index)
+            switch (selectsourceindex)
             {
                 //UART的RX_TX_IP的设置
                 case 0:
@@ -1996,8 +1993,7 @@ namespace IP_Dispatch
         {
 
             selectedChannel.isPlaySound = isStart;
-            int soundParam = -1;
-            soundParam = isStart ? 0 : -1;
+            int soundParam = isStart ? 0 : -1;
             _adk.GetSoundController().PlayChannelSound(selectedChannel.channelId, (uint)soundParam, (uint)soundParam, (int)type);
             Console.WriteLine(DateTime.Now.ToString() + "    PlaySound(bool isStart):  " + isStart + "  " + type);
         }
@@ -2283,7 +2279,7 @@ namespace IP_Dispatch
                     channelId = ReturnChannelFromSlotId(1).channelId;
                 }
                 currentMessage = message;
-                int requestID = _adk.GetService(ServiceType.ServiceTypeFramework).SendCommand(textMessageRequest, (OptionCode)optionCode, channelId);
+                int requestID = _adk.GetService(ServiceType.ServiceTypeFramework).SendCommand(textMessageRequest, optionCode, channelId);
 
                 if (requestID == -1)//发送失败，同确认失败：跳到下一条并释放通道
                 {
