@@ -17,7 +17,6 @@ namespace IP_Dispatch.src
         public const string DISCONNECTION = "Please connect to Dispatch Station!";
 
         private static ConditionalWeakTable<object, string> tempInput = new ConditionalWeakTable<object, string>();//每个输入框各自最后一次合法的输入
-        private static string tempInput1;
         
         /// <summary>
         /// Application path
