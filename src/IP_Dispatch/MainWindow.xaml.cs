@@ -353,7 +353,7 @@ namespace IP_Dispatch
                             {
                                 _channelCollection.RemoveAt(i);
                                 ImageConnectionStatus.Source = new BitmapImage(new Uri(UtilTools.DisconnectionImage, UriKind.RelativeOrAbsolute));
-                                labelConnectStatus.Content = "Waiting for device to connect...";
+                                labelConnectStatus.Content = UtilTools.WAIT_FOR_CONNECTION;
                                 labelConnectStatus.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 210, 87));
                             }));
                         }
@@ -499,7 +499,7 @@ namespace IP_Dispatch
         {
             if (_channelCollection.Count == 0)
             {
-                ShowMessageBox("Please connect to Dispatch Station!");
+                ShowMessageBox(UtilTools.DISCONNECTION);
                 return null;
             }
 
@@ -1831,7 +1831,7 @@ namespace IP_Dispatch
                 {
                     if (_channelCollection.Count == 0)
                     {
-                        ShowMessageBox("Please connect to Dispatch Station!");
+                        ShowMessageBox(UtilTools.DISCONNECTION);
                         return;
                     }
                     if (channel.status == Status.HandTime)
@@ -2308,7 +2308,7 @@ namespace IP_Dispatch
         {
             if (_channelCollection.Count == 0)
             {
-                ShowMessageBox("Please connect to Dispatch Station!");
+                ShowMessageBox(UtilTools.DISCONNECTION);
                 return;
             }
             if (!_isStartTimerMessaging)
