@@ -5,7 +5,6 @@ using IP_Dispatch.src;
 using System.Windows.Media.Imaging;
 using ADKCoreEngine_CLR;
 using System.Windows.Media;
-using System.Linq;
 using System.Windows.Input;
 using System.Threading;
 using System.Timers;
