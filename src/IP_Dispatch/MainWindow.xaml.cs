@@ -255,13 +255,14 @@ namespace IP_Dispatch
                     try
                     {
                         service_sys.Register(EventHandler_SYS);
-                    }catch (System.Exception)
+                    }catch (System.Exception ex)
                     {
+                        UtilTools.WriteErrorLog(this.Name + ".ADK_Initialized(object sender, EventArgs e)    " + ex);
                     }
                 }
 
                 _messageTimer = new System.Timers.Timer(2000);
-                _messageTimer.Elapsed += new ElapsedEventHandler(_MessageTimer_Elapsed);
+                _messageTimer.Elapsed += (s, args) => this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => _MessageTimer_Elapsed(s, args)));
                 _messageTimer.Start();
 
                 _talkTimeSlotOneTimer.Elapsed += new ElapsedEventHandler(_talkTimeSlotOneTimer_Elapsed);
@@ -1809,7 +1810,7 @@ namespace IP_Dispatch
 
                     return;
                 }
-                if (channel.status == Status.HandTime && channel.currentContact.RadioAlias == _selectedContact.RadioAlias)
+                if (channel.status == Status.HandTime && _selectedContact != null && channel.currentContact.RadioAlias == _selectedContact.RadioAlias)
                 {
                     Console.WriteLine(DateTime.Now.ToString() + "    回呼对方");
                     if (channel.channelType == ChannelChangedReport.ChannelType.ChannelType_Repeater)
@@ -2919,7 +2920,7 @@ namespace IP_Dispatch
                     for (int j = 0; j < _messageList[i].MessageLogItemInfoList.Count; j++)
                     {
                         MessageLogItemInfo messageLogItemInfo = _messageList[i].MessageLogItemInfoList[j];
-                        if (messageLogItemInfo.MessageList.Contains(currentMessage))
+                        if (messageLogItemInfo.MessageList != null && messageLogItemInfo.MessageList.Contains(currentMessage))
                         {
                             messageLogItemInfo.IsSendNow = true;
                             messageLogItemInfo.SendMessageIndex = 0;
