@@ -30,7 +30,9 @@ namespace IP_Dispatch
 
         private static PortConfiguration _repeaterPort2Config = new PortConfiguration();
 
-        private static SelectedConnectionType selectedConnectionType;
+        private static SelectedConnectionType savedConnectionType;
+
+        private SelectedConnectionType selectedConnectionType;
 
         private static string slot1Ptt = "F1";
 
@@ -146,6 +148,7 @@ namespace IP_Dispatch
                 _copyUartIPConfig = _uartIPConfig.DeepClone();
                 _copyRepeaterPort1Config = _repeaterPort1Config.DeepClone();
                 _copyRepeaterPort2Config = _repeaterPort2Config.DeepClone();
+                selectedConnectionType = savedConnectionType;
 
                 isLoadCommonPortConfig = true;
             }
@@ -160,7 +163,7 @@ namespace IP_Dispatch
             switch (name)
             {
                 case "Type":
-                    selectedConnectionType = (SelectedConnectionType)value;
+                    savedConnectionType = (SelectedConnectionType)value;
                     break;
                 case "RRS Port":
                     _radioConfig.RRSPort = value;
@@ -309,7 +312,11 @@ namespace IP_Dispatch
                     return;
                 }
 
-                this.WritePortConfiguration();
+                if (!this.WritePortConfiguration())
+                {
+                    MainWindow.mainWin.ShowMessageBox("Configuration could not be saved!");
+                    return;
+                }
 
                 foreach (var contactInfo in MainWindow.ContactInfoList)
                 {
@@ -321,6 +328,7 @@ namespace IP_Dispatch
                 _radioConfig = _copyRadioConfig;
                 _repeaterPort1Config = _copyRepeaterPort1Config;
                 _repeaterPort2Config = _copyRepeaterPort2Config;
+                savedConnectionType = selectedConnectionType;
 
                 this.SetShortcutKey();
                 this.Close();
@@ -373,11 +381,11 @@ namespace IP_Dispatch
             }
         }
 
-        private void WritePortConfiguration()
+        private bool WritePortConfiguration()
         {
             try
             {
-                string[] lineArray = System.IO.File.ReadAllLines(UtilTools.SetupPath + "ADKCore.ini", System.Text.Encoding.Default);
+                string[] lineArray = System.IO.File.ReadAllLines(UtilTools.SetupPath + "ADKCore.ini");
                 string parentName = "";
 
                 for (int i=0; i< lineArray.Length; i++)
@@ -411,10 +419,12 @@ namespace IP_Dispatch
 
                 var content = string.Join("\r\n", lineArray);
                 System.IO.File.WriteAllText(UtilTools.SetupPath + "ADKCore.ini", content);
+                return true;
             }
             catch (Exception ex)
             {
                 UtilTools.WriteErrorLog(this.Name + ".WritePortConfiguration()    " + ex);
+                return false;
             }
         }
 
