@@ -32,7 +32,10 @@ namespace IP_Dispatch
                 delegate
                 {
                     this.Close();
-                    MainWindow.mainWin.sendCommandWindow = null;
+                    if (MainWindow.mainWin.sendCommandWindow == this)
+                    {
+                        MainWindow.mainWin.sendCommandWindow = null;
+                    }
                 }));
         }
 
