@@ -11,7 +11,7 @@ namespace IP_Dispatch
     /// </summary>
     public partial class VersionWindow : Window
     {
-        private bool isWindowClosing = true;
+        private bool isWindowClosing = false;
 
         public VersionWindow()
         {
